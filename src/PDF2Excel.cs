@@ -19,10 +19,10 @@ public abstract class PDF2Excel {
 		/// </summary>
 		public Document(string inFilePath, string templateFilePath = "", string password = "") { Verify(Open_(inFilePath, ref docID, templateFilePath, password)); }
 		/// <summary>
-		/// The finalizer calls Close, which can throw through Verify if the native close reports an
-		/// error.
+		/// The finalizer calls Close and drops the error of a failed native close, which would
+		/// otherwise end the process on the finalizer thread.
 		/// </summary>
-		~Document() { Close(); }
+		~Document() { try { Close(); } catch(IXRORIO.Exception) {} }
 		public uint GetPagesNum() { uint pagesNum = 0; Verify(GetPagesNum_(docID, ref pagesNum)); return pagesNum; }
 		public void SelectPage(uint pageNo) { Verify(SelectPage_(docID, pageNo)); }
 		public void SelectPageRange(uint firstPageNo, uint lastPageNo) { Verify(SelectPageRange_(docID, firstPageNo, lastPageNo)); }

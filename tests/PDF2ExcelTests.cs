@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Runtime.CompilerServices;
 using System.Text;
 using Xunit;
 using ErrorCode = IXRORIO.Exception.ErrorCode;
@@ -18,6 +19,8 @@ public class PDF2ExcelTests : IDisposable {
 
 	static void Fails(ErrorCode errorCode, Action call) { Assert.Equal(errorCode, Assert.Throws<IXRORIO.Exception>(call).GetErrorCode()); }
 	string ConvertToCsv(PDF2Excel.Document document) { document.Convert(Output(), PDF2Excel.Format.CSV); return File.ReadAllText(Output()); }
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	static void OpenAndDrop() { new PDF2Excel.Document(table); }
 
 	[Fact]
 	public void InitializeRefusesEveryPin() { Fails(ErrorCode.LMLInvalidPIN, () => PDF2Excel.Initialize("1234-5678-9012")); }
@@ -69,6 +72,10 @@ public class PDF2ExcelTests : IDisposable {
 		document.Close();
 		Fails(ErrorCode.ItemtNotFound, () => document.GetPagesNum());
 		Fails(ErrorCode.ItemtNotFound, () => document.Convert(Output(), PDF2Excel.Format.CSV));
+		OpenAndDrop();
+		PDF2Excel.UnInitialize();
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
 	}
 
 	[Fact]
